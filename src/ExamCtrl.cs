@@ -243,8 +243,8 @@ public class ExamCtrl : MonoBehaviour {
 		}
 		else
 		{
-			// A larger rank number than before counts as rank up, as written here.
-			if(Singleton<Communicate>.instance.GetMyRankNow() > Singleton<Communicate>.instance.GetMyRankPre())
+			// Places count from 1 at the top, so a smaller place number than before is a rank up.
+			if(Singleton<Communicate>.instance.GetMyRankNow() < Singleton<Communicate>.instance.GetMyRankPre())
 			{
 				//ランクアップ
 				objCostumeBg.SetActive(false);

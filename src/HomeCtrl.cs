@@ -455,5 +455,6 @@ public class HomeCtrl : MonoBehaviour {
 
 
 	private void drawCostume() {
+		LAppLive2DManager.Instance.ChangeModelSpecify (Singleton<SystemCtrl>.instance.GetCostume());
 	}
 }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class SoundPlayer
 {
+	public static SoundPlayer instance { get { return Singleton<SoundPlayer>.instance; } }
 	private GameObject soundPlayerObj = null;
 	private AudioSource audioSource;
 	private GameObject objSoundPlayer;

@@ -10,6 +10,7 @@ class Book{
 }
 
 public class SystemCtrl{
+	public static SystemCtrl instance { get { return Singleton<SystemCtrl>.instance; } }
 	private GameObject systemCtrlObj = null;
 
 	int disableAd;
@@ -19,6 +20,7 @@ public class SystemCtrl{
 	Book[] bookList;
     bool ad;
 	NendAdBanner nendAdBanner;
+	NendAdBanner nendAdBannerTop;
 	private static int[] trophie = new int[16];
 	private static float Stamina;
 	private static DateTime StaminaTime;
@@ -99,17 +101,40 @@ public class SystemCtrl{
 	}
 	
 	public void adInterstitialShow(){
+		NendAdInterstitial.Instance.Show ();
 	}
 	public void adInit(){
+		if (this.ad) {
+			return;
+		}
+		this.ad = true;
+		this.nendAdBanner = newAdBanner ("NendAdBanner");
+		this.nendAdBannerTop = newAdBanner ("NendAdBannerTop");
+		NendAdInterstitial.Instance.Load ();
+	}
+	private NendAdBanner newAdBanner(string name){
+		GameObject obj = new GameObject (name);
+		UnityEngine.Object.DontDestroyOnLoad (obj);
+		return obj.AddComponent<NendAdBanner> ();
 	}
 	public void adDrawTop(bool flag){
 		if (this.disableAd >= 1) {
 			return;
 		}
+		if (flag) {
+			this.nendAdBannerTop.Show ();
+		} else {
+			this.nendAdBannerTop.Hide ();
+		}
 	}
 	public void adDraw(bool flag){
 		if (this.disableAd >= 1) {
 			return;
+		}
+		if (flag) {
+			this.nendAdBanner.Show ();
+		} else {
+			this.nendAdBanner.Hide ();
 		}
 	}
 	

@@ -1,0 +1,69 @@
+// The start: plays Unity's part for the game's scripts on the stand-ins. It boots the game, presses Start on the
+// title as a first launch, registers on the Init level against the stand-in server, and stops when the Story loads.
+using System;
+using System.Diagnostics;
+using System.Threading;
+using GameServerStub;
+using UnityEngine;
+
+static class Program
+{
+    static SceneMove sceneMove;
+
+    // The objects that the level's scripts look up; scenes are not written.
+    static void PutLevel(string level)
+    {
+        Console.WriteLine("Level: " + level);
+        if (level == "First") {
+            new GameObject("FirstCtrl").AddComponent<FirstCtrl>();
+        } else if (level == "Title" || level == "Init") {
+            GameObject uiRoot = new GameObject("UI Root");
+            foreach (string name in new[] { "Collider", "DialogCollider", "Dialog", "Error" }) {
+                GameObject child = new GameObject(name);
+                child.transform.parent = uiRoot.transform;
+                child.SetActive(false);
+            }
+            new GameObject("DialogLabel").transform.parent = uiRoot.transform.FindChild("Dialog");
+            new GameObject("ErrorLabel").transform.parent = uiRoot.transform.FindChild("Error");
+            uiRoot.transform.FindChild("Dialog").FindChild("DialogLabel").gameObject.AddComponent<UILabel>();
+            uiRoot.transform.FindChild("Error").FindChild("ErrorLabel").gameObject.AddComponent<UILabel>();
+            sceneMove = new GameObject("SceneMove").AddComponent<SceneMove>();
+        }
+    }
+
+    // A tap on a button whose click calls the handler, as NGUI delivers it.
+    static void Press(EventDelegate.Callback handler)
+    {
+        GameObject button = new GameObject("Button");
+        EventDelegate.Add(button.AddComponent<UIButton>().onClick, handler);
+        button.SendMessage("OnClick");
+    }
+
+    static int Main()
+    {
+        using (GameServer server = new GameServer()) {
+            Communicate.serverUrl = server.Url;
+            Engine.levelLoaded = PutLevel;
+            Application.LoadLevel("First");
+
+            string pressed = null;
+            Stopwatch clock = Stopwatch.StartNew();
+            while (Application.loadedLevelName != "Story") {
+                if (clock.Elapsed.TotalSeconds > 30) {
+                    Console.WriteLine("The Story level did not come within 30 s; stopped in " + Application.loadedLevelName);
+                    return 1;
+                }
+                Engine.Step(1f / 30f);
+                Thread.Sleep(1);
+                string level = Application.loadedLevelName;
+                if (pressed != level && (level == "Title" || level == "Init")) {
+                    pressed = level;
+                    Engine.Step(1f / 30f);
+                    Press(level == "Title" ? (EventDelegate.Callback)sceneMove.pressStart : sceneMove.pressInit);
+                }
+            }
+            Console.WriteLine("Registered: guid " + SystemCtrl.instance.GetGuid() + ", user id " + Communicate.instance.GetUserID());
+            return Engine.exceptions.Count == 0 ? 0 : 1;
+        }
+    }
+}

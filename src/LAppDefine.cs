@@ -1,0 +1,8 @@
+/// <summary>
+/// Live2Dまわりの設定
+/// </summary>
+public class LAppDefine
+{
+		// デバッグログを出すかどうか
+		public static bool DEBUG_LOG = false;
+}
