@@ -222,7 +222,7 @@ public class Communicate {
 	}
 
 	public IEnumerator GetGuid(int userID, string code){
-		WWW www = request ("get_guid", session () + "&user_id=" + userID + "&move_code=" + WWW.EscapeURL (code));
+		WWW www = request ("get_guid", "user_id=" + userID + "&move_code=" + WWW.EscapeURL (code));
 		yield return www;
 		JsonData json = answer (www);
 		if (json == null) {

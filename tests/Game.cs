@@ -55,7 +55,7 @@ static class Game
     }
 
     /// <summary>
-    /// A clean engine and a new server; <paramref name="prefs"/> runs before SystemCtrl reads the saved values, then the
+    /// A clean engine, billing and server; <paramref name="prefs"/> runs before SystemCtrl reads the saved values, then the
     /// ads are set up as the boot does (unless <paramref name="boot"/> is false).
     /// </summary>
     public static void Reset(Action prefs = null, bool boot = true, bool newServer = true)
@@ -67,6 +67,10 @@ static class Game
         }
         foreach (string e in new[] { "purchaseSucceededEvent", "purchaseFailedEvent", "queryInventorySucceededEvent" }) {
             typeof(GoogleIABManager).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+        foreach (string products in new[] { "paid", "owned" }) {
+            object set = typeof(GoogleIAB).GetField(products, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            set.GetType().GetMethod("Clear").Invoke(set, null);
         }
         if (newServer || server == null) {
             if (server != null) {

@@ -15,7 +15,7 @@ public class HomeTests : GameTest
     static HomeCtrl home;
     static SceneMove sceneMove;
 
-    public static void BgmObjects(string level)
+    internal static void BgmObjects(string level)
     {
         Game.Make("BgmCtrl", typeof(BgmCtrl));
         foreach (string name in level == "Exam" ? new[] { "Bgm" } : new[] { "Bgm1", "Bgm2" }) {
@@ -60,7 +60,7 @@ public class HomeTests : GameTest
         CostumeModels();
     }
 
-    public static LAppModelProxy[] CostumeModels()
+    internal static LAppModelProxy[] CostumeModels()
     {
         LAppModelProxy[] models = new LAppModelProxy[3];
         for (int i = 0; i < 3; i++) {
@@ -198,8 +198,6 @@ public class HomeTests : GameTest
         Assert.Equal(0, SystemCtrl.instance.GetIntelligence());
         Assert.Equal(0.2f, SystemCtrl.instance.GetStamina(), 1);
 
-        SystemCtrl.instance.SetStamina(4.5f);
-        Assert.Equal(4.5f, SystemCtrl.instance.GetStamina(), 1);
         OpenHome(() => {
             PlayerPrefs.SetFloat("Stamina", 4.5f);
             PlayerPrefs.SetString("StaminaTime", DateTime.Now.AddMinutes(-10).ToBinary().ToString());

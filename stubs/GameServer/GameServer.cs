@@ -120,6 +120,19 @@ namespace GameServerStub
                 return answer;
             }
 
+            // A transfer code restores its account without a session.
+            if (api == "get_guid") {
+                Player owner = players.FirstOrDefault(p => p.userId == Int(query, "user_id") && p.moveCode != null && p.moveCode == query["move_code"]);
+                if (owner == null) {
+                    return Error(ErrMoveCode);
+                }
+                answer["guid"] = owner.guid;
+                answer["intelligence"] = owner.intelligence;
+                answer["dere"] = owner.dere;
+                answer["ad_off"] = owner.adOff;
+                return answer;
+            }
+
             Player me;
             if (!sessions.TryGetValue(query["session_id"] ?? string.Empty, out me)) {
                 return Error(ErrSession);
@@ -164,16 +177,6 @@ namespace GameServerStub
                 const string letters = "abcdefghijkmnpqrstuvwxyz23456789";
                 me.moveCode = new string(Enumerable.Range(0, 8).Select(i => letters[random.Next(letters.Length)]).ToArray());
                 answer["move_code"] = me.moveCode;
-                return answer;
-            case "get_guid":
-                Player owner = players.FirstOrDefault(p => p.userId == Int(query, "user_id") && p.moveCode != null && p.moveCode == query["move_code"]);
-                if (owner == null) {
-                    return Error(ErrMoveCode);
-                }
-                answer["guid"] = owner.guid;
-                answer["intelligence"] = owner.intelligence;
-                answer["dere"] = owner.dere;
-                answer["ad_off"] = owner.adOff;
                 return answer;
             }
             return Error(ErrUnknownApi);
