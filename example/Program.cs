@@ -10,24 +10,32 @@ static class Program
 {
     static SceneMove sceneMove;
 
-    // The objects that the level's scripts look up; scenes are not written.
+    static GameObject Make(string name, GameObject parent)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) {
+            go.transform.parent = parent.transform;
+        }
+        return go;
+    }
+
+    // The objects that the level's scripts look up; scenes are not written. The UI Root's children that SystemCtrl
+    // and Communicate show (dialogs and input-blocking colliders) start hidden.
     static void PutLevel(string level)
     {
         Console.WriteLine("Level: " + level);
         if (level == "First") {
-            new GameObject("FirstCtrl").AddComponent<FirstCtrl>();
+            Make("FirstCtrl", null).AddComponent<FirstCtrl>();
         } else if (level == "Title" || level == "Init") {
-            GameObject uiRoot = new GameObject("UI Root");
-            foreach (string name in new[] { "Collider", "DialogCollider", "Dialog", "Error" }) {
-                GameObject child = new GameObject(name);
-                child.transform.parent = uiRoot.transform;
-                child.SetActive(false);
+            GameObject uiRoot = Make("UI Root", null);
+            Make("DialogLabel", Make("Dialog", uiRoot)).AddComponent<UILabel>();
+            Make("ErrorLabel", Make("Error", uiRoot)).AddComponent<UILabel>();
+            Make("DialogCollider", uiRoot);
+            Make("Collider", uiRoot);
+            for (int i = 0; i < uiRoot.transform.childCount; i++) {
+                uiRoot.transform.GetChild(i).gameObject.SetActive(false);
             }
-            new GameObject("DialogLabel").transform.parent = uiRoot.transform.FindChild("Dialog");
-            new GameObject("ErrorLabel").transform.parent = uiRoot.transform.FindChild("Error");
-            uiRoot.transform.FindChild("Dialog").FindChild("DialogLabel").gameObject.AddComponent<UILabel>();
-            uiRoot.transform.FindChild("Error").FindChild("ErrorLabel").gameObject.AddComponent<UILabel>();
-            sceneMove = new GameObject("SceneMove").AddComponent<SceneMove>();
+            sceneMove = Make("SceneMove", null).AddComponent<SceneMove>();
         }
     }
 

@@ -230,6 +230,27 @@ public class ExamTests : GameTest
     }
 
     [Fact]
+    public void A_sting_freezes_its_target_and_a_stung_female_brings_two_more()
+    {
+        StartExam(() => PlayerPrefs.SetInt("Intelligence", 100));
+        Assert.True(Game.RunUntil(() => Enemies("Female").Length > 0));
+        Engine.Step(Game.Dt);
+        EnemyCtrl target = Enemies("Female")[0];
+        int females = Enemies("Female").Length;
+
+        // The first roll of this seed is 99: above the 95 that a smash needs to stay under.
+        UnityEngine.Random.InitState(12);
+        target.gameObject.SendMessage("OnClick");
+
+        Assert.Equal(ErikaCtrl.StateSpCharge, Game.Get<ErikaCtrl>("Erika").GetState());
+        Assert.Equal(0f, target.moveSpeed);
+        Assert.True(uiRoot.transform.FindChild("black").gameObject.activeSelf);
+        Assert.True(Game.RunUntil(() => target.hp <= 0));
+        Assert.Equal(females + 1, Enemies("Female").Length);
+        Assert.Equal("female_for_sting", target.GetComponent<UISprite>().spriteName);
+    }
+
+    [Fact]
     public void The_boss_interval_never_drops_below_4_s()
     {
         Game.Reset();

@@ -6,7 +6,7 @@ using UnityEngine;
 [System.Serializable]
 public class InvBaseItem
 {
-    public enum Slot { None, Weapon, Shield, Head, Body }
+    public enum Slot { None, Weapon, Shield }
 
     public int id;
     public string name = string.Empty;

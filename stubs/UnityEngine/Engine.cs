@@ -332,7 +332,7 @@ namespace UnityEngine
         // Copies an object with its children and its components' serialized fields into the level, active.
         internal static Object Clone(Object original)
         {
-            GameObject source = original is Component c ? c.gameObject : original as GameObject;
+            GameObject source = original as GameObject;
             if (source == null) {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
@@ -347,7 +347,7 @@ namespace UnityEngine
             if (copy.activeInHierarchy) {
                 Activate(copy);
             }
-            return original is Component ? map[original] : copy;
+            return copy;
         }
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
