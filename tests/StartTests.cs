@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -88,12 +90,15 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void A_refused_registration_releases_the_input_and_stays()
+    public void A_registration_that_cannot_reach_the_server_releases_the_input_and_stays()
     {
         Game.Reset();
         GameObject uiRoot = null;
         Game.Load("Init", () => uiRoot = TitleLevel());
-        Communicate.serverUrl = "http://127.0.0.1:9/";
+        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        Communicate.serverUrl = "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/";
+        closed.Stop();
 
         sceneMove.pressInit();
         Assert.True(uiRoot.transform.FindChild("Collider").gameObject.activeSelf);

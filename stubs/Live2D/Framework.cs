@@ -182,8 +182,6 @@ namespace live2d.framework
         protected float dragX;
         protected float dragY;
         protected float accelX;
-        protected float accelY;
-        protected float accelZ;
         protected bool lipSync;
         protected float lipSyncValue;
         protected long startTimeMSec = UtSystem.getUserTimeMSec();
@@ -206,11 +204,10 @@ namespace live2d.framework
             dragY = y;
         }
 
+        /// <summary>Only the sideways tilt moves the model.</summary>
         public void setAccel(float x, float y, float z)
         {
             accelX = x;
-            accelY = y;
-            accelZ = z;
         }
 
         protected void loadModelData(string path)
