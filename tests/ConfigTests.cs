@@ -74,7 +74,7 @@ public class ConfigTests : GameTest
     {
         Game.Get<UILabel>("LabelNickname").text = name;
         config.PressNicknameChange();
-        Assert.True(Game.RunUntil(() => !uiRoot.transform.FindChild("Collider").gameObject.activeSelf || Game.Error(uiRoot) != null));
+        Assert.True(Game.RunUntil(() => !Game.Shown(uiRoot, "Collider") || Game.Error(uiRoot) != null));
         Game.Frames(0.2f);
     }
 
@@ -233,6 +233,6 @@ public class ConfigTests : GameTest
         load.GetGuidRun();
         Engine.Step(Game.Dt);
         Assert.Equal("ErrorCode:-1\nNo string error.", Game.Error(uiRoot));
-        Assert.True(uiRoot.transform.FindChild("Collider").gameObject.activeSelf);
+        Assert.True(Game.Shown(uiRoot, "Collider"));
     }
 }

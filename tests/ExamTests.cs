@@ -86,7 +86,7 @@ public class ExamTests : GameTest
 
     static bool Shown(string name)
     {
-        return uiRoot.transform.FindChild(name).gameObject.activeSelf;
+        return Game.Shown(uiRoot, name);
     }
 
     static void Finish()
@@ -244,7 +244,7 @@ public class ExamTests : GameTest
 
         Assert.Equal(ErikaCtrl.StateSpCharge, Game.Get<ErikaCtrl>("Erika").GetState());
         Assert.Equal(0f, target.moveSpeed);
-        Assert.True(uiRoot.transform.FindChild("black").gameObject.activeSelf);
+        Assert.True(Shown("black"));
         Assert.True(Game.RunUntil(() => target.hp <= 0));
         Assert.Equal(females + 1, Enemies("Female").Length);
         Assert.Equal("female_for_sting", target.GetComponent<UISprite>().spriteName);

@@ -150,6 +150,12 @@ static class Game
         return root;
     }
 
+    /// <summary>Whether the child of that name under the parent is switched on.</summary>
+    public static bool Shown(GameObject parent, string name)
+    {
+        return parent.transform.FindChild(name).gameObject.activeSelf;
+    }
+
     public static string Error(GameObject uiRoot)
     {
         Transform error = uiRoot.transform.FindChild("Error");

@@ -85,7 +85,7 @@ public class HomeTests : GameTest
 
     static bool Shown(string name)
     {
-        return uiRoot.transform.FindChild(name).gameObject.activeSelf;
+        return Game.Shown(uiRoot, name);
     }
 
     [Fact]

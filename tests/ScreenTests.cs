@@ -12,7 +12,7 @@ public class ScreenTests : GameTest
 
     static bool Shown(string name)
     {
-        return uiRoot.transform.FindChild(name).gameObject.activeSelf;
+        return Game.Shown(uiRoot, name);
     }
 
     static TestCtrl TestLevel(int judge)
@@ -122,7 +122,7 @@ public class ScreenTests : GameTest
         Assert.Equal(new[] { "でふぉると先生", "でふぉると先生", "でふぉると先生", "-" }, texts.Skip(20).Take(4));
         Assert.Equal(new[] { "300", "200", "100", "-" }, texts.Skip(40).Take(4));
         Assert.Equal("-", texts[59]);
-        Assert.False(GameObject.Find("UI Root").transform.FindChild("Collider").gameObject.activeSelf);
+        Assert.False(Game.Shown(GameObject.Find("UI Root"), "Collider"));
     }
 
     [Fact]

@@ -101,9 +101,9 @@ public class StartTests : GameTest
         closed.Stop();
 
         sceneMove.pressInit();
-        Assert.True(uiRoot.transform.FindChild("Collider").gameObject.activeSelf);
+        Assert.True(Game.Shown(uiRoot, "Collider"));
 
-        Assert.True(Game.RunUntil(() => !uiRoot.transform.FindChild("Collider").gameObject.activeSelf));
+        Assert.True(Game.RunUntil(() => !Game.Shown(uiRoot, "Collider")));
         Assert.Equal(0, SystemCtrl.instance.GetInit());
         Game.Frames(0.5f);
         Assert.Equal("Init", Application.loadedLevelName);
