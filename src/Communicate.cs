@@ -64,6 +64,11 @@ public class Communicate {
 
 	private void queryInventorySucceeded(List<GooglePurchase> purchases){
 		foreach (GooglePurchase purchase in purchases) {
+			// Owned unlocks that this device has already applied are not handed on again.
+			if ((purchase.productId == "open_dere" && Singleton<SystemCtrl>.instance.GetDereEnable () >= 1)
+				|| (purchase.productId == "ad_off" && Singleton<SystemCtrl>.instance.GetDisableAd () >= 1)) {
+				continue;
+			}
 			purchaseSucceeded (purchase);
 		}
 	}

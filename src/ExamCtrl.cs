@@ -225,6 +225,7 @@ public class ExamCtrl : MonoBehaviour {
 			if(Singleton<SystemCtrl>.instance.GetTrophie(i) <= 0 && Singleton<Communicate>.instance.GetTrophie(i) >= 1)
 			{
 				isTrophieRankIn = true;
+				Singleton<SystemCtrl>.instance.SetTrophie(i);
 			}
 		}
 		

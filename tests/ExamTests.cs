@@ -180,6 +180,16 @@ public class ExamTests : GameTest
         Assert.True(Shown("MessageRankIn"));
         Assert.Equal("1位", Game.Child<UILabel>(uiRoot, "MessageRankInLabel").text);
         Assert.False(Shown("MessageRankUp") || Shown("MessageRankCurrent"));
+        string best = Game.Child<UILabel>(uiRoot, "ResultScore").text;
+
+        // The trophies won are kept, so a second exam at the same place shows the current rank.
+        Game.Load("Exam", ExamLevel);
+        Finish();
+        exam.pressResult();
+        Assert.True(Shown("MessageRankCurrent"));
+        Assert.Equal("1位", Game.Child<UILabel>(uiRoot, "MessageRankCurrentLabel").text);
+        Assert.Equal(best, Game.Child<UILabel>(uiRoot, "MessageRankCurrentScore").text);
+        Assert.False(Shown("MessageRankIn") || Shown("MessageRankUp"));
     }
 
     /// <summary>A rival with 5000 puts the player second before the exam.</summary>
@@ -216,17 +226,6 @@ public class ExamTests : GameTest
         Assert.True(Shown("MessageRankUp"));
         Assert.Equal("1位", Game.Child<UILabel>(uiRoot, "MessageRankUpLabel").text);
         Assert.False(Shown("MessageRankIn") || Shown("MessageRankCurrent"));
-    }
-
-    [Fact]
-    public void Without_new_trophies_the_same_place_shows_the_current_rank_and_best_score()
-    {
-        ExamAgainstARival(0);
-
-        Assert.True(Shown("MessageRankCurrent"));
-        Assert.Equal("2位", Game.Child<UILabel>(uiRoot, "MessageRankCurrentLabel").text);
-        Assert.Equal("0", Game.Child<UILabel>(uiRoot, "MessageRankCurrentScore").text);
-        Assert.False(Shown("MessageRankUp"));
     }
 
     [Fact]

@@ -174,6 +174,11 @@ public class ScreenTests : GameTest
     static Shop ShopLevel(Action prefs = null)
     {
         Game.Reset(prefs);
+        return OpenShop();
+    }
+
+    static Shop OpenShop()
+    {
         Shop shop = null;
         Game.Load("Shop", () => {
             uiRoot = Game.UiRoot();
@@ -240,6 +245,14 @@ public class ScreenTests : GameTest
         Assert.Equal(1, SystemCtrl.instance.GetConfigDere());
         Assert.True(Owned("BuyDere"));
         Assert.False(Owned("BuyAdOff"));
+
+        // Reopening the shop applies the owned dere unlock no more: dere stays off, no thank-you.
+        SystemCtrl.instance.SetConfigDere(0);
+        OpenShop();
+        Game.Frames(0.1f);
+        Assert.Equal(0, SystemCtrl.instance.GetConfigDere());
+        Assert.False(Shown("Dialog"));
+        Assert.True(Owned("BuyDere"));
 
         ShopLevel(() => PlayerPrefs.SetInt("disableAd", 1));
         Assert.True(Owned("BuyAdOff"));
