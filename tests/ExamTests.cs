@@ -193,7 +193,7 @@ public class ExamTests : GameTest
     }
 
     /// <summary>A rival with 5000 puts the player second before the exam.</summary>
-    static void ExamAgainstARival(int kills)
+    static void ExamAgainstARival()
     {
         StartExam(() => {
             PlayerPrefs.SetInt("Intelligence", 2000);
@@ -208,9 +208,7 @@ public class ExamTests : GameTest
         Communicate.instance.SetScoreValue(5000);
         Game.Run(Communicate.instance.SetScore());
         SystemCtrl.instance.SetGuid(guid);
-        for (int i = 0; i < kills; i++) {
-            Kill();
-        }
+        Kill();
         Finish();
         exam.pressResult();
     }
@@ -218,7 +216,7 @@ public class ExamTests : GameTest
     [Fact]
     public void Without_new_trophies_a_better_place_shows_the_rank_up()
     {
-        ExamAgainstARival(1);
+        ExamAgainstARival();
 
         Game.Frames(1f);
         exam.pressCostumeGet();
