@@ -52,11 +52,14 @@ public class ExamTests : GameTest
         generator.intervalBoss = 10f;
     }
 
-    /// <summary>A registered player in the exam, its desks slid away.</summary>
-    static void StartExam(Action prefs)
+    /// <summary>A registered player in the exam, its desks slid away; <paramref name="server"/> runs before, while no clock does.</summary>
+    static void StartExam(Action prefs, Action server = null)
     {
         Game.Reset(prefs);
         Game.UiRoot();
+        if (server != null) {
+            server();
+        }
         Game.Register();
         Game.Load("Exam", ExamLevel);
         Game.Frames(2.2f);
@@ -192,7 +195,7 @@ public class ExamTests : GameTest
         Assert.False(Shown("MessageRankIn") || Shown("MessageRankUp"));
     }
 
-    /// <summary>A rival with 5000 puts the player second before the exam.</summary>
+    /// <summary>A rival with 5000, on the server before the exam loads, puts the player second.</summary>
     static void ExamAgainstARival()
     {
         StartExam(() => {
@@ -200,14 +203,12 @@ public class ExamTests : GameTest
             for (int i = 0; i < 4; i++) {
                 PlayerPrefs.SetInt("trophie" + i, 1);
             }
+        }, () => {
+            Game.Register();
+            Game.Run(Communicate.instance.Login(0));
+            Communicate.instance.SetScoreValue(5000);
+            Game.Run(Communicate.instance.SetScore());
         });
-        string guid = SystemCtrl.instance.GetGuid();
-        Game.Run(Communicate.instance.Resist());
-        SystemCtrl.instance.SetGuid(Communicate.instance.GetGuid());
-        Game.Run(Communicate.instance.Login(0));
-        Communicate.instance.SetScoreValue(5000);
-        Game.Run(Communicate.instance.SetScore());
-        SystemCtrl.instance.SetGuid(guid);
         Kill();
         Finish();
         exam.pressResult();
