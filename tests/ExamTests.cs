@@ -203,12 +203,7 @@ public class ExamTests : GameTest
             for (int i = 0; i < 4; i++) {
                 PlayerPrefs.SetInt("trophie" + i, 1);
             }
-        }, () => {
-            Game.Register();
-            Game.Run(Communicate.instance.Login(0));
-            Communicate.instance.SetScoreValue(5000);
-            Game.Run(Communicate.instance.SetScore());
-        });
+        }, () => Game.Rival(5000));
         Kill();
         Finish();
         exam.pressResult();

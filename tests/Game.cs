@@ -206,6 +206,15 @@ static class Game
         SystemCtrl.instance.SetGuid(Communicate.instance.GetGuid());
     }
 
+    /// <summary>Another registered player with this score on the server; register the player after it. Needs UiRoot.</summary>
+    public static void Rival(ulong score)
+    {
+        Register();
+        Run(Communicate.instance.Login(0));
+        Communicate.instance.SetScoreValue(score);
+        Run(Communicate.instance.SetScore());
+    }
+
     /// <summary>The host's tap on a point of the screen.</summary>
     public static void Tap(float x, float y)
     {

@@ -91,11 +91,8 @@ public class ScreenTests : GameTest
     {
         Game.Reset();
         Game.UiRoot();
-        foreach (int score in new[] { 200, 300, 100 }) {
-            Game.Register();
-            Game.Run(Communicate.instance.Login(0));
-            Communicate.instance.SetScoreValue((ulong)score);
-            Game.Run(Communicate.instance.SetScore());
+        foreach (ulong score in new ulong[] { 200, 300, 100 }) {
+            Game.Rival(score);
         }
         Game.Register();
         GameObject scroll = null;
