@@ -55,9 +55,11 @@ public class ConfigBackupLoadCtrl : MonoBehaviour {
         GameObject objPassword = GameObject.Find("InputPassword");
         UILabel uiLabelPassword = objPassword.GetComponent<UILabel> ();
 
-        // Both fields must be filled; the ID must also parse as an int, or int.Parse throws.
+        // Both fields must be filled and the ID must parse as an int.
+        int userID;
         if( uiLabelUserID.text == string.Empty ||
-            uiLabelPassword.text == string.Empty ) {
+            uiLabelPassword.text == string.Empty ||
+            !int.TryParse(uiLabelUserID.text, out userID) ) {
 
             Singleton<Communicate>.instance.SetCollider(true);
 
@@ -78,7 +80,7 @@ public class ConfigBackupLoadCtrl : MonoBehaviour {
 
 
         // The result is checked only after this call; a failure here shows the failure panel.
-        Coroutine coroutineGetGuid = StartCoroutine(Singleton<Communicate>.instance.GetGuid(int.Parse(uiLabelUserID.text),uiLabelPassword.text));
+        Coroutine coroutineGetGuid = StartCoroutine(Singleton<Communicate>.instance.GetGuid(userID,uiLabelPassword.text));
         yield return coroutineGetGuid;
 
         Singleton<Communicate>.instance.SetCollider(false);
@@ -116,6 +118,8 @@ public class ConfigBackupLoadCtrl : MonoBehaviour {
                 Singleton<SystemCtrl>.instance.SetIntelligence( Singleton<Communicate>.instance.GetIntelligence() );
 
                 enableUiRootLoadSuccess ();
+            } else {
+                enableUiRootLoadFailure ();
             }
 
         } else {

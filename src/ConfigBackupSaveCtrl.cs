@@ -34,6 +34,12 @@ public class ConfigBackupSaveCtrl : MonoBehaviour {
         Coroutine coroutineSetMoveCode = StartCoroutine( Singleton<Communicate>.instance.SetMoveCode());
         yield return coroutineSetMoveCode;
 
+        // A refused code request reports the server error code and shows no code.
+        if( Singleton<Communicate>.instance.GetResult() != 1 ) {
+            Singleton<SystemCtrl>.instance.SetError(Singleton<Communicate>.instance.GetErrCd(),"MoveCode Error");
+            yield break;
+        }
+
         Singleton<Communicate>.instance.SetCollider(false);
 
         // The panel is activated before its children are looked up, since GameObject.Find only

@@ -56,8 +56,6 @@ public class EnemyCtrl : MonoBehaviour {
         // centre. Example: manualWidth 720 gives x from -288 to 288.
         this.transform.localPosition = new Vector3(Random.Range( -objRoot.manualWidth*40/100, objRoot.manualWidth*40/100), Random.Range( -objRoot.manualHeight*40/100, objRoot.manualHeight*40/100 ), 0);
 
-        calcMovePoint();
-
         GameObject objErika = GameObject.Find ("Erika");
         ErikaCtrl erikaCtrl = objErika.GetComponent<ErikaCtrl> ();
 
@@ -76,6 +74,8 @@ public class EnemyCtrl : MonoBehaviour {
             powerX = Random.Range( -10, 10 );
             powerY = Random.Range( -10, 10 );
         }
+
+        calcMovePoint();
     }
 	
 	// Update is called once per frame

@@ -686,8 +686,9 @@ public class LAppModel : L2DBaseModel
 				if (HitTest("head", x, y)) {
 						if (LAppDefine.DEBUG_LOG) UnityEngine.Debug.Log("Flick face");
 						GameObject file = GameObject.Find("HomeCtrl");
-						HomeCtrl ctrl = file.GetComponent<HomeCtrl>();
-						if(ctrl != null) ctrl.StrokeStart();
+						HomeCtrl ctrl = file != null ? file.GetComponent<HomeCtrl>() : null;
+						if(ctrl == null) return;
+						ctrl.StrokeStart();
 						// Book kind 0 consumes stamina 1 on a flick. Any other kind consumes 0.
 						if(Singleton<SystemCtrl>.instance.GetBookKind(ctrl.GetBook()) == 0){
 						    Singleton<SystemCtrl>.instance.ConsumeStamina(1);
@@ -934,8 +935,9 @@ public class LAppModel : L2DBaseModel
 		  if (HitTest("head", x, y)) {
 				if (LAppDefine.DEBUG_LOG) UnityEngine.Debug.Log("Tapped face");
 				GameObject homeFile = GameObject.Find("HomeCtrl");
-				HomeCtrl ctrl = homeFile.GetComponent<HomeCtrl>();
-				if(ctrl != null) ctrl.HitStart();
+				HomeCtrl ctrl = homeFile != null ? homeFile.GetComponent<HomeCtrl>() : null;
+				if(ctrl == null) return true;
+				ctrl.HitStart();
 				// A head tap with book kind 0 consumes stamina 0. Any other kind consumes 1.
 				// Flicks use the opposite mapping.
 				if(Singleton<SystemCtrl>.instance.GetBookKind(ctrl.GetBook()) == 0){

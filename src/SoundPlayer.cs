@@ -189,6 +189,7 @@ public class SoundPlayer
 		if (seName.Contains("a_") && Application.loadedLevelName == "Home") {
 			GameObject soundObj = GameObject.Find ("SoundPlayer");
 			AudioSource source = soundObj.GetComponent<AudioSource>();
+			info.clip.name = info.resourceName;
 			source.clip = info.clip;
 			// Toggling enabled starts the clip, presumably through an AudioSource set to play on
 			// awake; the default for a newly added AudioSource is playOnAwake true.
@@ -208,8 +209,8 @@ public class SoundPlayer
 		return this.audioSrc.isPlaying;
 	}
 	/// <summary>
-	/// Returns the name of the last Home voice clip; stopSE blanks the clip name, so this becomes
-	/// empty after a stop.
+	/// Returns the name of the last Home voice clip; stopSE blanks the clip name, so this is
+	/// empty after a stop until the next voice.
 	/// </summary>
 	public string GetSeName(){
 		if (this.audioClp == null) {

@@ -216,7 +216,7 @@ public class ConfigTests : GameTest
     }
 
     [Fact]
-    public void Backup_load_shows_the_failure_panel_for_a_wrong_code_and_an_error_for_an_empty_field()
+    public void Backup_load_shows_the_failure_panel_for_a_wrong_code_and_an_error_for_an_empty_field_or_an_id_not_a_number()
     {
         string guid, userId, code;
         ConfigBackupLoadCtrl load = LoadLevel(out guid, out userId, out code);
@@ -229,10 +229,13 @@ public class ConfigTests : GameTest
         Assert.False(accept.activeSelf || success.activeSelf);
         Assert.NotEqual(guid, SystemCtrl.instance.GetGuid());
 
-        Enter(string.Empty, code);
-        load.GetGuidRun();
-        Engine.Step(Game.Dt);
-        Assert.Equal("ErrorCode:-1\nNo string error.", Game.Error(uiRoot));
-        Assert.True(Game.Shown(uiRoot, "Collider"));
+        foreach (string id in new[] { "12a", string.Empty }) {
+            uiRoot.transform.FindChild("Error").gameObject.SetActive(false);
+            Enter(id, code);
+            load.GetGuidRun();
+            Engine.Step(Game.Dt);
+            Assert.Equal("ErrorCode:-1\nNo string error.", Game.Error(uiRoot));
+            Assert.True(Game.Shown(uiRoot, "Collider"));
+        }
     }
 }

@@ -186,6 +186,19 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void A_head_tap_or_flick_outside_home_does_nothing()
+    {
+        Game.Reset();
+        Game.Load("Costume", () => CostumeModels());
+        Engine.Step(Game.Dt);
+
+        Game.Tap(X, HeadY);
+        Game.Drag(X, HeadY, X + 200f, HeadY);
+
+        Assert.Equal(5f, SystemCtrl.instance.GetStamina(), 1);
+    }
+
+    [Fact]
     public void Without_stamina_a_tap_gains_nothing_and_stamina_comes_back_a_point_a_minute_up_to_five()
     {
         OpenHome(() => {
