@@ -127,9 +127,9 @@ public class EnemyCtrl : MonoBehaviour {
             return;
         }
 
-        // Targets stay still while the state is 10 or 11.
-        if (erikaCtrl.GetState () == 10 ||
-            erikaCtrl.GetState () == 11) {
+        // Targets stay still while Erika charges or runs a sting.
+        if (erikaCtrl.GetState () == ErikaCtrl.StateSpCharge ||
+            erikaCtrl.GetState () == ErikaCtrl.StateSpRun) {
 
             return;
         }

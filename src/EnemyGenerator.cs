@@ -235,9 +235,9 @@ public class EnemyGenerator : MonoBehaviour
 		GameObject erikaObj = GameObject.Find("Erika");
 		ErikaCtrl erikaCtrl = erikaObj.GetComponent<ErikaCtrl>();
 		
-		// In states 10 and 11, or once remaining time reaches zero, the spawn timers freeze rather
-		// than keep counting.
-		if(erikaCtrl.GetState() == 10 || erikaCtrl.GetState() == 11)
+		// While Erika charges or runs a sting, or once remaining time reaches zero, the spawn
+		// timers freeze rather than keep counting.
+		if(erikaCtrl.GetState() == ErikaCtrl.StateSpCharge || erikaCtrl.GetState() == ErikaCtrl.StateSpRun)
 		{
 			return;
 		}
