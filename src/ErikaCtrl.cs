@@ -63,7 +63,7 @@ public class ErikaCtrl : MonoBehaviour {
 		hit = 0;
         score  = 0;
         remainTime  = 60;
-		moveSpeed = (50f+3f*(float)(SystemCtrl.instance.GetJudge()));
+		moveSpeed = (50f+3f*SystemCtrl.instance.GetJudge());
 		tapObj = null;
 		neutralWait = 0;
 		spChargeWait = 0;
@@ -783,7 +783,7 @@ public class ErikaCtrl : MonoBehaviour {
 
 		// The normal attack is taken when the roll in 0..99 is below 100 − rate, which leaves
 		// exactly a rate% chance for the special.
-		if((int)Random.Range(0,100) < (100-spCutRate))
+		if(Random.Range(0,100) < (100-spCutRate))
 		{	// 通常攻撃
 			eSprite.spriteName = "erika_smash1";
 			state = StateRun;
@@ -836,7 +836,7 @@ public class ErikaCtrl : MonoBehaviour {
 
 			// The speed gain grows with criticals squared; for example, the 4th critical adds 16/8
 			// = 2. Speed is capped at 200.
-			moveSpeed += Mathf.Pow((float)criticalCount,2) /8;	// 必殺連発で移動速度UP
+			moveSpeed += Mathf.Pow(criticalCount,2) /8;	// 必殺連発で移動速度UP
 			if(moveSpeed > 200f)
 	    	{
                  moveSpeed = 200f;

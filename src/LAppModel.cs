@@ -34,8 +34,8 @@ public class LAppModel : L2DBaseModel
 				this.parent = p;
 				
 				// AudioSourceを確認
-				if (((AudioSource)this.parent.GetComponent<AudioSource>()) != null) {
-						asVoice = ((AudioSource)this.parent.gameObject.GetComponent<AudioSource>());
+				if (this.parent.GetComponent<AudioSource>() != null) {
+						asVoice = this.parent.gameObject.GetComponent<AudioSource>();
 						// playOnAwake is turned off so the voice source plays only from
 						// StartVoice.
 						asVoice.playOnAwake = false;
@@ -342,7 +342,7 @@ public class LAppModel : L2DBaseModel
 				}
 				
 				long timeMSec = live2d.UtSystem.getUserTimeMSec() - startTimeMSec;
-				double timeSec = (double)timeMSec / 1000.0;
+				double timeSec = timeMSec / 1000.0;
 				// Each sin(t / k) below repeats every k seconds. For example, PARAM_BREATH swings
 				// between 0 and 1 once every 3.2345 s, and the ANGLE_X sway repeats every 6.5345
 				// s.
