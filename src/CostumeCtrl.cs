@@ -22,16 +22,16 @@ public class CostumeCtrl : MonoBehaviour {
             // has its cover object hidden.
             if( Singleton<SystemCtrl>.instance.GetCostumeEnable(costumeNum) <= 0 ) {
                 string objName = "Costume" + (costumeNum + 1);
-                GameObject objLabelCostume1 = GameObject.Find (objName);
-                UIButton uiButtonCostume1 = objLabelCostume1.GetComponent<UIButton> ();
-                uiButtonCostume1.enabled = false;
+                GameObject objCostume = GameObject.Find (objName);
+                UIButton uiButtonCostume = objCostume.GetComponent<UIButton> ();
+                uiButtonCostume.enabled = false;
 
-                UISprite uiSprite = objLabelCostume1.GetComponent<UISprite> ();
+                UISprite uiSprite = objCostume.GetComponent<UISprite> ();
                 uiSprite.color = new Color (1, 1, 1, 0.5f);
             } else {
                 string objCloseName = "Costume" + (costumeNum + 1) + "Close";
-                GameObject objCloseLabelCostume1 = GameObject.Find ( objCloseName );
-                objCloseLabelCostume1.SetActive(false);
+                GameObject objCostumeClose = GameObject.Find ( objCloseName );
+                objCostumeClose.SetActive(false);
             }
         }
 

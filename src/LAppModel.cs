@@ -80,18 +80,18 @@ public class LAppModel : L2DBaseModel
 			
 			currentMsg = string.Empty;
 			if (Application.loadedLevelName == "Home"){
-		    	GameObject fileHomeCtrl = GameObject.Find("HomeCtrl");
-				if(fileHomeCtrl != null) homeCtrl = fileHomeCtrl.GetComponent<HomeCtrl>();
+		    	GameObject objHomeCtrl = GameObject.Find("HomeCtrl");
+				if(objHomeCtrl != null) homeCtrl = objHomeCtrl.GetComponent<HomeCtrl>();
 			}
 				expressionName = string.Empty;
 				timeIdle = 0;
 				
 				
-				GameObject file = GameObject.Find("SoundPlayer");
-					if (file == null)Debug.Log("Audio Source null");
+				GameObject objSoundPlayer = GameObject.Find("SoundPlayer");
+					if (objSoundPlayer == null)Debug.Log("Audio Source null");
 				else {
 					Debug.Log("Audio Source enable");
-					audioSourceMouth = file.GetComponent<AudioSource>();
+					audioSourceMouth = objSoundPlayer.GetComponent<AudioSource>();
 				}
 				
 			// updating stays true and initialized stays false until every asset is loaded, so
@@ -685,8 +685,8 @@ public class LAppModel : L2DBaseModel
 				if (LAppDefine.DEBUG_LOG) UnityEngine.Debug.Log("flick x:" + x + " y:" + y);
 				if (HitTest("head", x, y)) {
 						if (LAppDefine.DEBUG_LOG) UnityEngine.Debug.Log("Flick face");
-						GameObject file = GameObject.Find("HomeCtrl");
-						HomeCtrl ctrl = file != null ? file.GetComponent<HomeCtrl>() : null;
+						GameObject objHomeCtrl = GameObject.Find("HomeCtrl");
+						HomeCtrl ctrl = objHomeCtrl != null ? objHomeCtrl.GetComponent<HomeCtrl>() : null;
 						if(ctrl == null) return;
 						ctrl.StrokeStart();
 						// Book kind 0 consumes stamina 1 on a flick. Any other kind consumes 0.
@@ -927,15 +927,15 @@ public class LAppModel : L2DBaseModel
 		{
 		  if (LAppDefine.DEBUG_LOG) UnityEngine.Debug.Log("tapEvent view x:" + x + " y:" + y);
 		  
-			GameObject file = GameObject.Find("MenuBase");
+			GameObject objMenu = GameObject.Find("MenuBase");
 			// While MenuBase exists, taps are refused and false is returned. Otherwise the tap
 			// counts as handled (true) whether or not it hit anything.
-			if(file != null) return false;
+			if(objMenu != null) return false;
 		  
 		  if (HitTest("head", x, y)) {
 				if (LAppDefine.DEBUG_LOG) UnityEngine.Debug.Log("Tapped face");
-				GameObject homeFile = GameObject.Find("HomeCtrl");
-				HomeCtrl ctrl = homeFile != null ? homeFile.GetComponent<HomeCtrl>() : null;
+				GameObject objHomeCtrl = GameObject.Find("HomeCtrl");
+				HomeCtrl ctrl = objHomeCtrl != null ? objHomeCtrl.GetComponent<HomeCtrl>() : null;
 				if(ctrl == null) return true;
 				ctrl.HitStart();
 				// A head tap with book kind 0 consumes stamina 0. Any other kind consumes 1.
