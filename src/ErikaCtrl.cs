@@ -399,7 +399,6 @@ public class ErikaCtrl : MonoBehaviour {
 					}
 
                     //スコア表示
-                    GameObject camera = GameObject.Find("Camera");
                     
 					GameObject enemyGeneratorObj = GameObject.Find("EnemyGenerator");
 					EnemyGenerator enemyGenerator = enemyGeneratorObj.GetComponent<EnemyGenerator>();

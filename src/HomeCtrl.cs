@@ -83,7 +83,6 @@ public class HomeCtrl : MonoBehaviour {
 		// Rank
 		GameObject judge = GameObject.Find ("Judge");
 		UISprite judgeSprite = judge.GetComponent<UISprite>();
-		int rank = Singleton<SystemCtrl>.instance.GetJudge();
 		// Judge 5 to 1 maps to grade A to E; any other value, including 0, shows F.
 		switch(Singleton<SystemCtrl>.instance.GetJudge())
 		{
@@ -261,7 +260,6 @@ public class HomeCtrl : MonoBehaviour {
 		
 		// Tweenの値をセット
 		TweenPosition position;
-		UISprite uiSprite = obj.GetComponent<UISprite>();
 		
 		position = obj.GetComponent<TweenPosition>();
 		obj.transform.localPosition = position.from;
@@ -293,7 +291,6 @@ public class HomeCtrl : MonoBehaviour {
 		
 		// Tweenの値をセット
 		TweenPosition position;
-		UISprite uiSprite = obj.GetComponent<UISprite>();
 		
 		position = obj.GetComponent<TweenPosition>();
 		obj.transform.localPosition = position.from;
@@ -336,7 +333,6 @@ public class HomeCtrl : MonoBehaviour {
 
 		// Tweenの値をセット
 		TweenPosition position;
-		UISprite uiSprite = obj.GetComponent<UISprite>();
 
 		position = obj.GetComponent<TweenPosition>();
 		// Starts 100 units right and 100 below the touch and moves to the touch point.

@@ -198,8 +198,7 @@ public class SystemCtrl{
 		UILabel dialogLabel = label.GetComponent<UILabel> ();
 		dialogLabel.text = string.Empty + msg;
 		
-		GameObject uiroot2 = GameObject.Find ("UI Root");
-		GameObject collider = uiroot2.transform.FindChild ("DialogCollider").gameObject;
+		GameObject collider = uiroot.transform.FindChild ("DialogCollider").gameObject;
 		collider.SetActive (true);
 	}
 	
