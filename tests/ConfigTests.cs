@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The settings and the account backup (J15 to J17).</summary>
+/// <summary>The settings and the account backup.</summary>
 public class ConfigTests : GameTest
 {
     static readonly string[] Switches = { "SoundOn", "SoundOff", "WindowDrawOn", "WindowDrawOff", "DereOn", "DereOff" };

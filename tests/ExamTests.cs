@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The exam mini-game and its result (J9, J10).</summary>
+/// <summary>The exam mini-game and its result.</summary>
 public class ExamTests : GameTest
 {
     static readonly string[] Sprites = { "CostumeBg", "CostumeGet", "black", "Result_Black", "Result", "ResultIntelligenceUp", "ResultJudge", "ResultMaxScoreLabel", "PauseBase", "PauseContinue", "PauseMoveHome", "MessageRankIn", "MessageRankUp", "MessageRankCurrent" };

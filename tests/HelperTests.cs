@@ -2,7 +2,7 @@ using System.Net;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The NGUI inventory examples, persistence, display helpers and the asset download (J20 to J23).</summary>
+/// <summary>The NGUI inventory examples, persistence, display helpers and the asset download.</summary>
 public class HelperTests : GameTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The home screen, touching Erika, the menu and the sounds (J6, J7, J8, J19).</summary>
+/// <summary>The home screen, touching Erika, the menu and the sounds.</summary>
 public class HomeTests : GameTest
 {
     static readonly string[] Menu = { "MenuBlack", "MenuBase", "MenuExam", "MenuRank", "MenuTest", "MenuCostume", "MenuShop", "MenuConfig", "MenuCharacterSelect", "MenuRest", "MenuClose" };

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The graduation test, ranking, costume, select and shop screens (J11 to J14, J18).</summary>
+/// <summary>The graduation test, ranking, costume, select and shop screens.</summary>
 public class ScreenTests : GameTest
 {
     static readonly string[] Pictures = { "ErikaLookup1", "ErikaLookup2", "ErikaLookup3", "ErikaLookup4", "ErikaLookup5_Lose", "ErikaLookup5_Win", "ErikaLookup5_Win_1", "ErikaLookup5_Win_2", "ErikaLookup5_Win_3", "ErikaLookdown", "ErikaLose", "Paper", "Plate1_1", "Plate1_2", "Plate2", "PlateWin", "PlateLose", "Win", "Petal0", "Petal1", "Petal2", "Petal3", "Petal4", "Lose", "Black", "WhiteCurtain" };

@@ -3,7 +3,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Boot, title, registration, story and manual (J1 to J5).</summary>
+/// <summary>Boot, title, registration, story and manual.</summary>
 public class StartTests : GameTest
 {
     static SceneMove sceneMove;
