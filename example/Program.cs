@@ -67,7 +67,7 @@ static class Program
                 if (pressed != level && (level == "Title" || level == "Init")) {
                     pressed = level;
                     Engine.Step(1f / 30f);
-                    Press(level == "Title" ? (EventDelegate.Callback)sceneMove.pressStart : sceneMove.pressInit);
+                    Press(level == "Title" ? sceneMove.pressStart : sceneMove.pressInit);
                 }
             }
             Console.WriteLine("Registered: guid " + SystemCtrl.instance.GetGuid() + ", user id " + Communicate.instance.GetUserID());
